@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Text.RegularExpressions;
 
 namespace VezZLega
@@ -117,11 +118,139 @@ namespace VezZLega
         private void BuildFull(bool colors)
         {
             this.levels = new List<List<PlacedBlock>>();
+            this.BuildLevels(false, colors);
         }
 
         private void BuildEmpty(bool colors)
         {
             this.levels = new List<List<PlacedBlock>>();
+            this.BuildLevels(true, colors);
+        }
+
+        // Lays levels from the bottom up for as long as the stock left completes the next one. With
+        // the colour flag each level takes the first colour, in stock order, that completes it.
+        private void BuildLevels(bool hollow, bool colors)
+        {
+            List<Block> stock = new List<Block>(this.material.Keys);
+            List<Color> stockColors = new List<Color>();
+            foreach (Block block in stock)
+            {
+                if (!stockColors.Contains(block.Color))
+                {
+                    stockColors.Add(block.Color);
+                }
+            }
+            while (true)
+            {
+                List<PlacedBlock> level = null;
+                if (colors)
+                {
+                    for (int i = 0; i < stockColors.Count && level == null; ++i)
+                    {
+                        level = this.FillLevel(stock, hollow, stockColors[i]);
+                    }
+                }
+                else
+                {
+                    level = this.FillLevel(stock, hollow, null);
+                }
+                if (level == null)
+                {
+                    return;
+                }
+                this.levels.Add(level);
+            }
+        }
+
+        // Covers the level's studs row by row from the stock. A level that can't be completed gives
+        // null, and the blocks it took go back to the stock.
+        private List<PlacedBlock> FillLevel(List<Block> stock, bool hollow, Color? color)
+        {
+            Dictionary<Block, int> before = new Dictionary<Block, int>(this.material);
+            bool[,] covered = new bool[this.baseWidth, this.baseHeight];
+            List<PlacedBlock> level = new List<PlacedBlock>();
+            for (int y = 0; y < this.baseHeight; ++y)
+            {
+                for (int x = 0; x < this.baseWidth; ++x)
+                {
+                    // A hollow level covers only the studs on the base's edge.
+                    bool edge = x == 0 || y == 0 || x == this.baseWidth - 1 || y == this.baseHeight - 1;
+                    if (covered[x, y] || (hollow && !edge))
+                    {
+                        continue;
+                    }
+                    PlacedBlock placed = this.LayBlock(stock, covered, x, y, hollow, color);
+                    if (placed == null)
+                    {
+                        this.material = before;
+                        return null;
+                    }
+                    level.Add(placed);
+                }
+            }
+            return level;
+        }
+
+        // Lays the first stock entry that fits over the stud at x, y and takes it from the stock.
+        private PlacedBlock LayBlock(List<Block> stock, bool[,] covered, int x, int y, bool hollow, Color? color)
+        {
+            foreach (Block entry in stock)
+            {
+                if (this.material[entry] == 0 || (color.HasValue && entry.Color != color.Value))
+                {
+                    continue;
+                }
+                Block lying = new Block(Math.Max(entry.Width, entry.Height), Math.Min(entry.Width, entry.Height), entry.Color);
+                Block standing = new Block(lying.Height, lying.Width, entry.Color);
+                // Blocks lie on the top and bottom rows and stand on the others, else they are turned.
+                Block[] turns = y == 0 || y == this.baseHeight - 1 ? new Block[] { lying, standing } : new Block[] { standing, lying };
+                // The top-left stud goes on x, y; in a hollow level the block may sit further left or up.
+                for (int reach = 0; reach < (hollow ? 2 : 1); ++reach)
+                {
+                    foreach (Block turn in turns)
+                    {
+                        for (int top = y; top > y - (reach == 0 ? 1 : turn.Height); --top)
+                        {
+                            for (int left = x; left > x - (reach == 0 ? 1 : turn.Width); --left)
+                            {
+                                if (this.Fits(covered, turn, left, top))
+                                {
+                                    for (int i = 0; i < turn.Width; ++i)
+                                    {
+                                        for (int j = 0; j < turn.Height; ++j)
+                                        {
+                                            covered[left + i, top + j] = true;
+                                        }
+                                    }
+                                    this.material[entry] = this.material[entry] - 1;
+                                    return new PlacedBlock(turn, left, top);
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            return null;
+        }
+
+        // Whether the block laid with its top-left stud at left, top stays on the base and on free studs.
+        private bool Fits(bool[,] covered, Block block, int left, int top)
+        {
+            if (left < 0 || top < 0 || left + block.Width > this.baseWidth || top + block.Height > this.baseHeight)
+            {
+                return false;
+            }
+            for (int i = 0; i < block.Width; ++i)
+            {
+                for (int j = 0; j < block.Height; ++j)
+                {
+                    if (covered[left + i, top + j])
+                    {
+                        return false;
+                    }
+                }
+            }
+            return true;
         }
 
         public void Save(string targetFile)
