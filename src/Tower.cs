@@ -185,13 +185,20 @@ namespace VezZLega
                         this.material = before;
                         return null;
                     }
+                    for (int i = 0; i < placed.Block.Width; ++i)
+                    {
+                        for (int j = 0; j < placed.Block.Height; ++j)
+                        {
+                            covered[placed.X + i, placed.Y + j] = true;
+                        }
+                    }
                     level.Add(placed);
                 }
             }
             return level;
         }
 
-        // Lays the first stock entry that fits over the stud at x, y and takes it from the stock.
+        // Finds the first stock entry that fits over the stud at x, y and takes it from the stock.
         private PlacedBlock LayBlock(List<Block> stock, bool[,] covered, int x, int y, bool hollow, Color? color)
         {
             foreach (Block entry in stock)
@@ -215,13 +222,6 @@ namespace VezZLega
                             {
                                 if (this.Fits(covered, turn, left, top))
                                 {
-                                    for (int i = 0; i < turn.Width; ++i)
-                                    {
-                                        for (int j = 0; j < turn.Height; ++j)
-                                        {
-                                            covered[left + i, top + j] = true;
-                                        }
-                                    }
                                     this.material[entry] = this.material[entry] - 1;
                                     return new PlacedBlock(turn, left, top);
                                 }
